@@ -110,7 +110,11 @@ namespace WindowsGame1
       spritePosition.X = p1View.Width / 2 - 32;
       spritePosition.Y = p1View.Height / 2 - 32;
     }
-    protected override void LoadGraphicsContent(bool loadAllContent)
+    protected override void LoadContent()
+    {
+      LoadGraphicsContent(true);
+    }
+    protected void LoadGraphicsContent(bool loadAllContent)
     {
       m_font.Reset(graphics.GraphicsDevice);
       if (loadAllContent)
@@ -120,8 +124,7 @@ namespace WindowsGame1
         specular = content.Load<Texture>("Content\\banshee_specs");
         normal_map = content.Load<Texture>("Content\\normals");
 
-        CompiledEffect temp = Effect.CompileEffectFromFile(@"Content\StandardFX.fx", null, null, CompilerOptions.None, TargetPlatform.Windows);
-        daEffect = new Effect(graphics.GraphicsDevice, temp.GetEffectCode(), CompilerOptions.None, null);
+        daEffect = content.Load<Effect>("Content\\StandardFX");
 
         // These matrices are computed but not passed on; RenderScene builds its own each frame.
         Matrix modelWorld = Matrix.CreateRotationZ(modelRotationGamma)
@@ -137,7 +140,7 @@ namespace WindowsGame1
           {
             // Each mesh part gets its own clone of the effect, so per-part parameters set here do
             // not change the shared compiled effect.
-            partclone.Effect = daEffect.Clone(graphics.GraphicsDevice);
+            partclone.Effect = daEffect.Clone();
             partclone.Effect.Parameters["g_TopTexture"].SetValue(diffuse);
             partclone.Effect.Parameters["g_SpecularTexture"].SetValue(specular);
             partclone.Effect.Parameters["g_NormalTexture"].SetValue(normal_map);
@@ -164,7 +167,11 @@ namespace WindowsGame1
 
       }
     }
-    protected override void UnloadGraphicsContent(bool unloadAllContent)
+    protected override void UnloadContent()
+    {
+      UnloadGraphicsContent(true);
+    }
+    protected void UnloadGraphicsContent(bool unloadAllContent)
     {
       if (unloadAllContent)
         content.Unload();
@@ -180,7 +187,7 @@ namespace WindowsGame1
 
         T[] result = new T[data.Length / vertexSize];
 
-        using (VertexBuffer buffer = new VertexBuffer(device, data.Length, ResourceUsage.None))
+        using (VertexBuffer buffer = new VertexBuffer(device, new VertexDeclaration(vertexSize, new VertexElement(0, VertexElementFormat.Single, VertexElementUsage.Position, 0)), (data.Length + vertexSize - 1) / vertexSize, BufferUsage.None))
         {
             buffer.SetData<byte>(data);
             buffer.GetData<T>(result);
@@ -408,7 +415,7 @@ namespace WindowsGame1
       Set3d();
       RenderScene(gameTime);
 
-      spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+      spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
       spriteBatch.Draw(Reticle, spritePosition, Color.White);
       if (show_con == 1)
       {
@@ -428,18 +435,14 @@ namespace WindowsGame1
 
     public void Set3d()
     {
-      graphics.GraphicsDevice.RenderState.DepthBufferEnable = true;
-      graphics.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-      graphics.GraphicsDevice.RenderState.AlphaTestEnable = false;
+      graphics.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+      graphics.GraphicsDevice.BlendState = BlendState.Opaque;
       // The loop runs 16 times but only ever sets sampler 0.
       for (int i = 0; i < 16; ++i )
       {
-        graphics.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-        graphics.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
-        graphics.GraphicsDevice.SamplerStates[0].AddressW = TextureAddressMode.Wrap;
+        graphics.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
       }
-      
-      graphics.GraphicsDevice.SoftwareVertexProcessing = false;
+
     }
     public void RenderScene(GameTime gameTime)
     {

@@ -1,18 +1,20 @@
 namespace WindowsGame1
 {
-#if WINDOWS || XBOX
-    static class Program
+  /// <summary>
+  /// The main class.
+  /// </summary>
+  public static class Program
+  {
+    /// <summary>
+    /// The main entry point for the application.
+    /// </summary>
+    static void Main(string[] args)
     {
-        /// <summary>
-        /// The main entry point for the application.
-        /// </summary>
-        static void Main(string[] args)
-        {
-            using (Game1 game = new Game1())
-            {
-                game.Run();
-            }
-        }
+      // The using block disposes the game, and with it the graphics device, once Run returns.
+      using (Game1 game = new Game1())
+      {
+        game.Run();
+      }
     }
-#endif
+  }
 }

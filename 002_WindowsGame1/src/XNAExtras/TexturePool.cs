@@ -165,22 +165,26 @@ namespace XNAExtras
                 }
                 else if (tex.fHasColorKey)
                 {
-                    TextureCreationParameters p = TextureCreationParameters.Default;
-                    p.Width = tex.pxWidth;
-                    p.Height = tex.pxHeight;
-                    p.ColorKey = tex.color;
-                    texObj = Texture2D.FromFile(m_device, tex.strFile, p);
+                    texObj = Texture2D.FromFile(m_device, tex.strFile);
+                    Color[] aPixels = new Color[texObj.Width * texObj.Height];
+                    texObj.GetData<Color>(aPixels);
+                    for (int i = 0; i < aPixels.Length; i++)
+                    {
+                        if (aPixels[i] == tex.color)
+                            aPixels[i] = Color.Transparent;
+                    }
+                    texObj.SetData<Color>(aPixels);
                 }
                 else
                 {
-                    texObj = Texture2D.FromFile(m_device, tex.strFile, tex.pxWidth, tex.pxHeight);
+                    texObj = Texture2D.FromFile(m_device, tex.strFile);
                 }
             }
             else if (tex.eType == TextureType.SolidFill)
             {
                 // One packed colour value fills the only texel of the 1x1 Color-format surface.
                 uint[] colors = { tex.color.PackedValue };
-                texObj = new Texture2D(m_device, 1, 1, 1, ResourceUsage.None, SurfaceFormat.Color, ResourceManagementMode.Automatic);
+                texObj = new Texture2D(m_device, 1, 1, false, SurfaceFormat.Color);
                 texObj.SetData<uint>(colors);
             }
 
