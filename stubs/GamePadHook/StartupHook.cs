@@ -36,7 +36,7 @@ namespace GamePadHook
     const int SDL_JOYSTICK_TYPE_GAMECONTROLLER = 1;
     static readonly string[] Buttons = { "a", "b", "x", "y", "back", "guide", "start", "ls", "rs", "lb", "rb" };
     const string Mapping = "Virtual Pad,a:b0,b:b1,x:b2,y:b3,back:b4,guide:b5,start:b6,leftstick:b7," +
-      "rightstick:b8,leftshoulder:b9,rightshoulder:b10,leftx:a0,lefty:a1,rightx:a2,righty:a3,lefttrigger:a4,righttrigger:a5";
+      "rightstick:b8,leftshoulder:b9,rightshoulder:b10,leftx:a0,lefty:a1,rightx:a2,righty:a3,lefttrigger:a4,righttrigger:a5,";
 
     static IntPtr s_joystick;
     static int s_device;
