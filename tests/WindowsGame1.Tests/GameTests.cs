@@ -37,7 +37,7 @@ namespace WindowsGame1.Tests
         PolygonSoupLibrary.PolygonSoup soup = Get<PolygonSoupLibrary.PolygonSoup>(game, "levelSoup");
         Assert.Equal(2, soup.triangles.Count);
         Assert.All(soup.triangles, t => Near(Vector3.Up, t.normal));
-        Assert.Contains(soup.triangles, t => t.a == new Vector3(-20000, 0, 20000));
+        Assert.Contains(soup.triangles, t => t.a == new Vector3(-100000, 0, 100000));
 
         Effect effect = Get<Model>(game, "myModel").Meshes[0].MeshParts[0].Effect;
         Assert.NotNull(effect.Techniques["Default"]);
