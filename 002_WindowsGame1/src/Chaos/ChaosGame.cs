@@ -46,7 +46,7 @@ namespace Chaos
 
             p2View.X = p1View.Width;
             p2View.Y = 0;
-            p2View.Width = graphics.GraphicsDevice.Viewport.Width/2 + p1View.Width;
+            p2View.Width = graphics.GraphicsDevice.Viewport.Width/2;
             p2View.Height = graphics.GraphicsDevice.Viewport.Height/2;
             p2View.MinDepth = graphics.GraphicsDevice.Viewport.MinDepth;
             p2View.MaxDepth = graphics.GraphicsDevice.Viewport.MaxDepth;
@@ -54,14 +54,14 @@ namespace Chaos
             p3View.X = 0;
             p3View.Y = p1View.Height;
             p3View.Width = graphics.GraphicsDevice.Viewport.Width / 2;
-            p3View.Height = graphics.GraphicsDevice.Viewport.Height / 2 + p1View.Height;
+            p3View.Height = graphics.GraphicsDevice.Viewport.Height / 2;
             p3View.MinDepth = graphics.GraphicsDevice.Viewport.MinDepth;
             p3View.MaxDepth = graphics.GraphicsDevice.Viewport.MaxDepth;
 
             p4View.X = p1View.Width;
             p4View.Y = p1View.Height;
-            p4View.Width = graphics.GraphicsDevice.Viewport.Width/2 + p1View.Width;
-            p4View.Height = graphics.GraphicsDevice.Viewport.Height / 2 + p1View.Height;
+            p4View.Width = graphics.GraphicsDevice.Viewport.Width/2;
+            p4View.Height = graphics.GraphicsDevice.Viewport.Height / 2;
             p4View.MinDepth = graphics.GraphicsDevice.Viewport.MinDepth;
             p4View.MaxDepth = graphics.GraphicsDevice.Viewport.MaxDepth;
 
