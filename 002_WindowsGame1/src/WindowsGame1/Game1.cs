@@ -442,7 +442,7 @@ namespace WindowsGame1
       {
         graphics.GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
       }
-
+      
     }
     public void RenderScene(GameTime gameTime)
     {
