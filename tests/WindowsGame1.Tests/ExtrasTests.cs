@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Chaos;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using XNAExtras;
 using Xunit;
@@ -48,6 +49,11 @@ namespace WindowsGame1.Tests
       Assert.Throws<Exception>(() => pool.GetTextureSize("none", out int w, out int h));
       Assert.Null(pool.GetTexture("none"));
       Assert.Null(pool.GetTexture("fill"));
+      // Neither releases a texture that was never loaded.
+      pool.Dispose();
+      pool.AddTexture("gone", Color.Blue);
+      pool.UnloadTexture("gone");
+      Assert.False(pool.HasTexture("gone"));
 
       SteppedGame.Play((i, game) =>
       {
@@ -69,6 +75,17 @@ namespace WindowsGame1.Tests
         Assert.Equal(Color.Red, fill[0]);
         pool.GetTextureSize("keyed", out int width, out int height);
         Assert.Equal((64, 32), (width, height));
+
+        // Textures from a ContentManager come back live after Dispose and Reset, or after an unload.
+        TexturePool content = new TexturePool(new ContentManager(game.Services));
+        content.AddTexture("sheet", "Content\\comic.png", 8, 8);
+        content.Reset(game.GraphicsDevice);
+        content.Dispose();
+        content.Reset(game.GraphicsDevice);
+        Assert.False(content.GetTexture("sheet").IsDisposed);
+        content.UnloadTexture("sheet");
+        content.AddTexture("sheet", "Content\\comic.png", 8, 8);
+        Assert.False(content.GetTexture("sheet").IsDisposed);
         return null;
       });
     }

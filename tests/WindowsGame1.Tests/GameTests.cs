@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -138,7 +139,7 @@ namespace WindowsGame1.Tests
     public void TheCraftBouncesOffTheLevelSoup()
     {
       Vector3 before = Vector3.Zero, speed = Vector3.Zero;
-      bool bounced = false;
+      bool bounced = false, edgeHit = false;
       SteppedGame.Play((i, game) =>
       {
         Vector3 position = Get<Vector3>(game, "modelPosition");
@@ -154,18 +155,31 @@ namespace WindowsGame1.Tests
         }
         before = position;
         speed = velocity;
+        // A sphere of radius 2 whose centre is 1.8 from an edge of the triangle, off its face.
+        if (i == 0)
+          edgeHit = game.VertexInTriangle(new Vector3(2, 1, -1.5f), Vector3.Zero, new Vector3(4, 0, 0), new Vector3(0, 0, 4), 2, Vector3.Up);
         return i == 0 ? "a" : i < 300 ? "" : null;
       });
       Assert.True(bounced);
+      Assert.True(edgeHit);
     }
 
     [Fact]
     public void FiringWaitsTwentyOneUpdatesAndProjectilesAreDroppedAfterTheirLife()
     {
       List<int> counts = new List<int>();
+      Cue fire = null;
       SteppedGame.Play((i, game) =>
       {
         counts.Add(Get<List<Game1.projectile>>(game, "ProjList").Count);
+        if (i == 0)
+        {
+          fire = Get<SoundBank>(game, "soundBank").GetCue("fire");
+          fire.Play();
+        }
+        // Past the end of the 0.1 s placeholder wave, so the next update sees it stopped.
+        if (i == 1059)
+          Thread.Sleep(200);
         return i < 42 ? "rb" : i < 1060 ? "" : null;
       });
       Assert.Equal(0, counts[20]);
@@ -175,6 +189,7 @@ namespace WindowsGame1.Tests
       Assert.Equal(2, counts[1010]);
       Assert.Equal(1, counts[1030]);
       Assert.Equal(0, counts[1060]);
+      Assert.True(fire.IsStopped);
     }
   }
 }

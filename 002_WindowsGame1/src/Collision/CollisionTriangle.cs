@@ -120,7 +120,7 @@ namespace Collision
                 // Now we know the depth is inside [0, radius]
                 Vector3 intersection = new Vector3();
                 // The edge test measures from the sphere centre, not from hitPoint.
-                if (SpherePartialEdgeCollide(ref position, ref verts[i], ref edgeDir, ref intersection))
+                if (SpherePartialEdgeCollide(ref position, ref verts[i], ref edgeDir, sphereRadius, ref intersection))
                 {
                     collResult.hasHit = true;
                     collResult.distanceSqr = (intersection - position).LengthSquared();
@@ -134,10 +134,10 @@ namespace Collision
 
         /// <summary>
         /// Finds the point on segment edgeV0..edgeV0+edgeDir closest to start, clamped to the ends,
-        /// and compares its squared distance with 1. intersection is written even when it returns
-        /// false.
+        /// and compares its squared distance with sphereRadius squared. intersection is written
+        /// even when it returns false.
         /// </summary>
-        private bool SpherePartialEdgeCollide(ref Vector3 start, ref Vector3 edgeV0, ref Vector3 edgeDir, ref Vector3 intersection)
+        private bool SpherePartialEdgeCollide(ref Vector3 start, ref Vector3 edgeV0, ref Vector3 edgeDir, float sphereRadius, ref Vector3 intersection)
         {
             Vector3 distance = start - edgeV0;
             float dotpro = Vector3.Dot(distance, edgeDir);
@@ -145,7 +145,7 @@ namespace Collision
             {
                 // Start projects before the first edge vertex; test that vertex.
                 Vector3 sistance = start - edgeV0;
-                if (sistance.LengthSquared() <= 1.0f)
+                if (sistance.LengthSquared() <= sphereRadius * sphereRadius)
                 {
                     intersection = edgeV0;
                     return true;
@@ -164,7 +164,7 @@ namespace Collision
                 Vector3 endVert = edgeV0 + edgeDir;
 
                 // Just perform point within distance check.
-                if ((start - endVert).LengthSquared() <= 1.0f)
+                if ((start - endVert).LengthSquared() <= sphereRadius * sphereRadius)
                 {
                     intersection = endVert;
                     return true;
@@ -182,7 +182,7 @@ namespace Collision
             float depth = 0;
             Vector3.DistanceSquared(ref start, ref intersection, out depth); // depth^2
 
-            return (depth <= 1.0f); // Unit radius, so depth^2 <= radius^2
+            return (depth <= sphereRadius * sphereRadius); // depth^2 <= radius^2
         }
 
         /// <summary>

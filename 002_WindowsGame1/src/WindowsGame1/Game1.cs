@@ -174,7 +174,14 @@ namespace WindowsGame1
     protected void UnloadGraphicsContent(bool unloadAllContent)
     {
       if (unloadAllContent)
+      {
+        // The per-part effect clones and the sprite batch are not the content manager's to unload.
+        foreach (ModelMesh mesh in myModel.Meshes)
+          foreach (Effect effect in mesh.Effects)
+            effect.Dispose();
+        spriteBatch.Dispose();
         content.Unload();
+      }
     }
 
     /// <summary>
@@ -249,6 +256,7 @@ namespace WindowsGame1
       // A 2% drag per frame, so speed halves in about 34 frames without thrust.
       modelVelocity *= 0.98f;
        
+      audioEngine.Update();
       base.Update(gameTime);
     }
 

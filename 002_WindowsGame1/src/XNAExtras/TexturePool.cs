@@ -39,13 +39,18 @@ namespace XNAExtras
 
         /// <summary>
         /// Each entry's texture is disposed and cleared, but the entries stay, so a later Reset can
-        /// reload them.
+        /// reload them. A texture from the ContentManager is unloaded through it, so that it does
+        /// not hand the disposed texture back on the next load.
         /// </summary>
         public void Dispose()
         {
             foreach (KeyValuePair<string, TextureInfo> kvp in m_dictTextures)
             {
-                kvp.Value.tex.Dispose();
+                // UnloadAsset does not turn backslashes into slashes as Load does for its key.
+                if (m_content != null && kvp.Value.eType == TextureType.FromFile)
+                    m_content.UnloadAsset(kvp.Value.strFile.Replace('\\', '/'));
+                else if (kvp.Value.tex != null)
+                    kvp.Value.tex.Dispose();
                 kvp.Value.tex = null;
             }
         }
@@ -203,7 +208,11 @@ namespace XNAExtras
                 return;
             }
 
-            m_dictTextures[strName].tex.Dispose();
+            TextureInfo tex = m_dictTextures[strName];
+            if (m_content != null && tex.eType == TextureType.FromFile)
+                m_content.UnloadAsset(tex.strFile.Replace('\\', '/'));
+            else if (tex.tex != null)
+                tex.tex.Dispose();
             m_dictTextures.Remove(strName);
         }
 
