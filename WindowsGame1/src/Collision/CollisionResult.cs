@@ -12,8 +12,8 @@ namespace Collision
         {
             CollisionResult r = new CollisionResult();
             r.hasHit = false;
-            r.location = new Vector3(0, 0, 0);
-            r.normal = new Vector3(0, 0, 0);
+            r.location = Vector3.Zero;
+            r.normal = Vector3.Zero;
             r.distanceSqr = 0;
             return r;
         }

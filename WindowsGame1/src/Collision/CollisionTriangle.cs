@@ -144,8 +144,7 @@ namespace Collision
             if (dotpro <= 0.0f)
             {
                 // Start projects before the first edge vertex; test that vertex.
-                Vector3 sistance = start - edgeV0;
-                if (sistance.LengthSquared() <= sphereRadius * sphereRadius)
+                if (distance.LengthSquared() <= sphereRadius * sphereRadius)
                 {
                     intersection = edgeV0;
                     return true;
@@ -179,10 +178,10 @@ namespace Collision
             float p =  dotpro / t;
             intersection = edgeV0 + (p * edgeDir);
 
-            float depth = 0;
-            Vector3.DistanceSquared(ref start, ref intersection, out depth); // depth^2
+            float depthSqr = 0;
+            Vector3.DistanceSquared(ref start, ref intersection, out depthSqr); // depth^2
 
-            return (depth <= sphereRadius * sphereRadius); // depth^2 <= radius^2
+            return (depthSqr <= sphereRadius * sphereRadius); // depth^2 <= radius^2
         }
 
         /// <summary>
