@@ -34,9 +34,6 @@ namespace PolygonSoupLibrary
 
     private void ParseSingleNode(MeshContent mesh, PolygonSoup soup)
     {
-      Microsoft.Xna.Framework.Matrix worldTransform = mesh.AbsoluteTransform;
-      worldTransform.Translation = new Microsoft.Xna.Framework.Vector3(0, 0, 0);
-
       for (int j = 0; j < mesh.Geometry.Count; ++j)
       {
         GeometryContent geometry = mesh.Geometry[j];
@@ -54,15 +51,15 @@ namespace PolygonSoupLibrary
           pointB = Microsoft.Xna.Framework.Vector3.Transform(pointB, mesh.AbsoluteTransform);
           pointC = Microsoft.Xna.Framework.Vector3.Transform(pointC, mesh.AbsoluteTransform);
 
-          Microsoft.Xna.Framework.Vector3 AC = pointB - pointA;
-          Microsoft.Xna.Framework.Vector3 AB = pointC - pointA;
+          Microsoft.Xna.Framework.Vector3 AB = pointB - pointA;
+          Microsoft.Xna.Framework.Vector3 AC = pointC - pointA;
                     
-          AC.Normalize();
           AB.Normalize();
+          AC.Normalize();
 
           // This equals (C-A) x (B-A), the reverse of (B-A) x (C-A). Swapping the operands or the
           // corner order flips every normal.
-          Microsoft.Xna.Framework.Vector3 normal = Microsoft.Xna.Framework.Vector3.Cross(AB, AC);
+          Microsoft.Xna.Framework.Vector3 normal = Microsoft.Xna.Framework.Vector3.Cross(AC, AB);
 
           // Needed because the cross of two unit edges has length sin(angle). For example, a
           // 30-degree corner gives length 0.5.
