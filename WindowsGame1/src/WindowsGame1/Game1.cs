@@ -50,7 +50,7 @@ namespace WindowsGame1
     Vector3 camLook = Vector3.Zero;
     Vector3 camLook2 = Vector3.Zero;
     public Vector3 cameraPosition = new Vector3(0, 50, -5000);
-    Vector3 LevelLight = new Vector3(0, 0, 0);
+    Vector3 LevelLight = Vector3.Zero;
 
     Effect daEffect;
     Texture diffuse;
@@ -58,7 +58,7 @@ namespace WindowsGame1
     Texture normal_map;
     bool collided = false;
     bool hit = false;
-    long LastGameTime = 0;
+    long UpdatesSinceShot = 0;
     Vector3 modelDirection;
     float modelRotation = 0.0f;
     float modelRotationAlpha = 0.0f;
@@ -104,7 +104,7 @@ namespace WindowsGame1
       p2View.MaxDepth = graphics.GraphicsDevice.Viewport.MaxDepth;
       // Both viewports are half the back buffer wide, so the projection uses the half-width
       // aspect, 640 / 720 = 0.89 at the preferred 1280x720.
-      aspectRatio = (float)p1View.Width / (float)p1View.Height;
+      aspectRatio = (float)p1View.Width / p1View.Height;
       // Centres a 64x64 reticle in the left viewport: 640 / 2 - 32 = 288 across, 720 / 2 - 32 =
       // 328 down.
       spritePosition.X = p1View.Width / 2 - 32;
@@ -125,14 +125,6 @@ namespace WindowsGame1
         normal_map = content.Load<Texture>("Content\\normals");
 
         daEffect = content.Load<Effect>("Content\\StandardFX");
-
-        // These matrices are computed but not passed on; RenderScene builds its own each frame.
-        Matrix modelWorld = Matrix.CreateRotationZ(modelRotationGamma)
-          * Matrix.CreateRotationX(modelRotationAlpha)
-          * Matrix.CreateRotationY(modelRotation)
-          * Matrix.CreateTranslation(this.modelPosition);
-        Matrix camView = Matrix.CreateLookAt(this.cameraPosition, camLook, Vector3.Up);
-        Matrix camProjection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45.0f), aspectRatio, 1.0f, 1000000.0f);
 
         foreach (ModelMesh meshclone in myModel.Meshes)
         {
@@ -277,7 +269,7 @@ namespace WindowsGame1
       double answer = Math.Sqrt(x * x + y * y + z * z);
       return answer;
     }
-    public double GetDistance1(Vector3 A, Vector3 B)
+    public double GetDistance(Vector3 A, Vector3 B)
     {
       double x = A.X - B.X;
       double y = A.Y - B.Y;
@@ -336,16 +328,16 @@ namespace WindowsGame1
 
         // Counts input updates since the last shot, so firing happens at most once every 21
         // updates while the right shoulder is held.
-        LastGameTime += 1;
+        UpdatesSinceShot += 1;
 
         modelRotationGamma = -State.ThumbSticks.Left.X * 0.6f;
        
-        if ((State.Buttons.RightShoulder == ButtonState.Pressed) && LastGameTime > 20)
+        if ((State.Buttons.RightShoulder == ButtonState.Pressed) && UpdatesSinceShot > 20)
         {
           soundBank.PlayCue("fire");
           // A new projectile goes at the front of the list, so the oldest one sits at the end.
           ProjList.Insert(0, new projectile(modelPosition, Direction, modelRotation, modelRotationAlpha));
-          LastGameTime = 0;
+          UpdatesSinceShot = 0;
         }
         // The right trigger adds up to 10 units per frame of thrust along the facing.
         Direction *= State.Triggers.Right*10;
